@@ -1,0 +1,6 @@
+public enum OptionType
+{
+    Visit,
+    Sleep,
+    Lottery
+}

@@ -1,0 +1,6 @@
+public enum StatusType
+{
+    Rise,
+    Remain,
+    Fall
+}

@@ -1,0 +1,5 @@
+public enum TradeType
+{
+    Buy,
+    Sell
+}
