@@ -23,7 +23,14 @@ public static class Scene
 
     public static void Load(int index)
     {
-        Shown = new Dictionary<string, string>();
+        // Each view belongs to its scene and shows into that scene's record.
+        var shown = Shown = new Dictionary<string, string>();
+        void Show(string name, string text)
+        {
+            shown[name] = text;
+            Output($"{name}: {text}");
+        }
+
         foreach (var name in new[] { "Credit", "Bonus", "CreditPoint", "Money", "Round", "ProjectHolding", "ProjectValue" })
             MessageAggregator<int>.Instance.Subscribe(name, value => Show(name, value.ToString()));
         foreach (var name in new[] { "Loan", "Interest", "ReturnTime", "Toast" })
@@ -69,11 +76,5 @@ public static class Scene
         var dialog = new GameObject(name).AddComponent<FsView>();
         dialog.SetVisibility(false);
         return dialog;
-    }
-
-    private static void Show(string name, string text)
-    {
-        Shown[name] = text;
-        Output($"{name}: {text}");
     }
 }
