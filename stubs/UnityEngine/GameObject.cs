@@ -37,7 +37,7 @@ namespace UnityEngine
 
         public void SendMessage(string methodName)
         {
-            foreach (var component in _components.ToArray())
+            foreach (var component in _components)
                 Send(component, methodName);
         }
 
