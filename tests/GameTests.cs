@@ -313,9 +313,13 @@ public class GameTests
         Controller.StartGame();
         Controller.Visit();
         var credit = Player.AchieveCredit;
-        var streamer = Player.GetProject("虚拟主播");
-        streamer.Holding = 70;
-        streamer.Value = streamer.MaxValue;
+        void Reach宅男之敌()
+        {
+            var streamer = Player.GetProject("虚拟主播");
+            streamer.Holding = 70;
+            streamer.Value = streamer.MaxValue;
+        }
+        Reach宅男之敌();
         Controller.Visit();
         Controller.Visit();
         // 宅男之敌, and 失去理智 for holding 50.
@@ -326,9 +330,7 @@ public class GameTests
         Assert.Equal((Config.InitialCredit + credit + 20).ToString(), Shown("Credit"));
         Notices.Clear();
         Controller.StartGame();
-        streamer = Player.GetProject("虚拟主播");
-        streamer.Holding = 70;
-        streamer.Value = streamer.MaxValue;
+        Reach宅男之敌();
         Controller.Visit();
         Assert.Equal(credit + 20, Player.AchieveCredit);
         Assert.Single(Notices, "S" + Events.宅男之敌);
