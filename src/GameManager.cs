@@ -29,7 +29,7 @@ public class GameManager : USingleton<GameManager>
     /// Messages prefixed with "S" open the special dialog; CheckEvent strips the prefix before
     /// showing them.
     /// </summary>
-    public Queue<string> NotifyStack = new Queue<string>();
+    public Queue<string> NotifyQueue = new Queue<string>();
 
 #endregion
 
@@ -158,9 +158,9 @@ public class GameManager : USingleton<GameManager>
     {
         // Each call shows one queued message; once the queue is empty both dialogs close, so
         // repeated calls work through the queue.
-        if (NotifyStack.Count > 0)
+        if (NotifyQueue.Count > 0)
         {
-            var content = NotifyStack.Dequeue();
+            var content = NotifyQueue.Dequeue();
             if (content.StartsWith("S"))
             {
                 content = content.Remove(0,1);
@@ -399,14 +399,14 @@ public class GameManager : USingleton<GameManager>
                 _playerModel.羡慕不来 = true;
                 _playerModel.当前羡慕不来 = true;
                 _playerModel.AchieveCredit += 10;
-                NotifyStack.Enqueue("S"+_projectConfig.GameEvent.羡慕不来);
+                NotifyQueue.Enqueue("S"+_projectConfig.GameEvent.羡慕不来);
             }
             else
             {
                 if (!_playerModel.当前羡慕不来)
                 {
                     _playerModel.当前羡慕不来 = true;
-                    NotifyStack.Enqueue("S" +_projectConfig.GameEvent.羡慕不来);
+                    NotifyQueue.Enqueue("S" +_projectConfig.GameEvent.羡慕不来);
                 }
             }
         }
@@ -417,14 +417,14 @@ public class GameManager : USingleton<GameManager>
                 _playerModel.第一型号 = true;
                 _playerModel.当前第一型号 = true;
                 _playerModel.AchieveCredit += 10;
-                NotifyStack.Enqueue(_projectConfig.GameEvent.第一型号);
+                NotifyQueue.Enqueue(_projectConfig.GameEvent.第一型号);
             }
             else
             {
                 if (!_playerModel.当前第一型号)
                 {
                     _playerModel.当前第一型号 = true;
-                    NotifyStack.Enqueue( _projectConfig.GameEvent.第一型号);
+                    NotifyQueue.Enqueue( _projectConfig.GameEvent.第一型号);
                 }
             }
         }
@@ -436,14 +436,14 @@ public class GameManager : USingleton<GameManager>
                 _playerModel.宅男之敌 = true;
                 _playerModel.当前宅男之敌 = true;
                 _playerModel.AchieveCredit += 10;
-                NotifyStack.Enqueue("S"+_projectConfig.GameEvent.宅男之敌);
+                NotifyQueue.Enqueue("S"+_projectConfig.GameEvent.宅男之敌);
             }
             else
             {
                 if (!_playerModel.当前宅男之敌)
                 {
                     _playerModel.当前宅男之敌 = true;
-                    NotifyStack.Enqueue( "S"+_projectConfig.GameEvent.宅男之敌);
+                    NotifyQueue.Enqueue( "S"+_projectConfig.GameEvent.宅男之敌);
                 }
             }
         }
@@ -455,14 +455,14 @@ public class GameManager : USingleton<GameManager>
                 _playerModel.最强机师 = true;
                 _playerModel.当前最强机师 = true;
                 _playerModel.AchieveCredit += 10;
-                NotifyStack.Enqueue(_projectConfig.GameEvent.最强机师);
+                NotifyQueue.Enqueue(_projectConfig.GameEvent.最强机师);
             }
             else
             {
                 if (!_playerModel.当前最强机师)
                 {
                     _playerModel.当前最强机师 = true;
-                    NotifyStack.Enqueue(_projectConfig.GameEvent.最强机师);
+                    NotifyQueue.Enqueue(_projectConfig.GameEvent.最强机师);
                 }
             }
         }
@@ -487,18 +487,18 @@ public class GameManager : USingleton<GameManager>
                 if(_playerModel.Money >= _playerModel.Loan + _playerModel.Interest)
                 {
                     PayDebit();
-                    NotifyStack.Enqueue("上一次信用贷款的归还期限已\n到，为了保持群友之间的信任\n你急忙还清了贷款！");
+                    NotifyQueue.Enqueue("上一次信用贷款的归还期限已\n到，为了保持群友之间的信任\n你急忙还清了贷款！");
                 }
                 else
                 {
-                    NotifyStack.Clear();
+                    NotifyQueue.Clear();
                     GameOverDialog.SetVisibility(true);
                     return;
                 }
             }
             else if (_playerModel.ReturnTime ==1)
             {
-                NotifyStack.Enqueue("请及时还清贷款！ 否则后果十分严重！");
+                NotifyQueue.Enqueue("请及时还清贷款！ 否则后果十分严重！");
             }
         }
         
@@ -529,23 +529,23 @@ public class GameManager : USingleton<GameManager>
                     switch (p.Name)
                     {
                         case "短视频自媒体":
-                            NotifyStack.Enqueue((p.Name+"\n"+_projectConfig.GameEvent.TikTokEvent.Content));
+                            NotifyQueue.Enqueue((p.Name+"\n"+_projectConfig.GameEvent.TikTokEvent.Content));
                             p.Value += (int)(p.Value * _projectConfig.GameEvent.TikTokEvent.Ratio);
                             break;
                         case "网红制造":
-                            NotifyStack.Enqueue((p.Name+"\n"+_projectConfig.GameEvent.RedPeopleEvent.Content));
+                            NotifyQueue.Enqueue((p.Name+"\n"+_projectConfig.GameEvent.RedPeopleEvent.Content));
                             p.Value += (int)(p.Value * _projectConfig.GameEvent.RedPeopleEvent.Ratio);
                             break;
                         case "虚拟主播":
-                            NotifyStack.Enqueue((p.Name+"\n"+_projectConfig.GameEvent.VirtualStreamer.Content));
+                            NotifyQueue.Enqueue((p.Name+"\n"+_projectConfig.GameEvent.VirtualStreamer.Content));
                             p.Value += (int)(p.Value * _projectConfig.GameEvent.VirtualStreamer.Ratio);
                             break;
                         case "假面骑装":
-                            NotifyStack.Enqueue((p.Name+"\n"+_projectConfig.GameEvent.MaskKnight.Content));
+                            NotifyQueue.Enqueue((p.Name+"\n"+_projectConfig.GameEvent.MaskKnight.Content));
                             p.Value += (int)(p.Value * _projectConfig.GameEvent.MaskKnight.Ratio);
                             break;
                         case "地球防卫":
-                            NotifyStack.Enqueue((p.Name+"\n"+_projectConfig.GameEvent.EarthDefend.Content));
+                            NotifyQueue.Enqueue((p.Name+"\n"+_projectConfig.GameEvent.EarthDefend.Content));
                             p.Value += (int)(p.Value * _projectConfig.GameEvent.EarthDefend.Ratio);
                             break;
                     }
@@ -562,7 +562,7 @@ public class GameManager : USingleton<GameManager>
                             // in that round.
                             _playerModel.Money += p.Value * p.Holding / 100;
 
-                            NotifyStack.Enqueue(p.Name+"\n"+_projectConfig.GameEvent.ProfitEvent.Content+"\n持有资金+"+p.Value * p.Holding / 100);
+                            NotifyQueue.Enqueue(p.Name+"\n"+_projectConfig.GameEvent.ProfitEvent.Content+"\n持有资金+"+p.Value * p.Holding / 100);
                         }
                     }
                     else if (p.ProjectProperty.BigRiseChance > 0)
@@ -576,7 +576,7 @@ public class GameManager : USingleton<GameManager>
                             Debug.Log(
                                 $"项目{p.Name}价值大涨 | 价值 {p.Value * _projectConfig.GameEvent.BigRiseEvent.Ratio} | 极限价值 {p.ProjectProperty.MaxValue}");
                             p.Value += (int) (p.Value * _projectConfig.GameEvent.BigRiseEvent.Ratio);
-                            NotifyStack.Enqueue(p.Name+"\n"+_projectConfig.GameEvent.BigRiseEvent.Content);
+                            NotifyQueue.Enqueue(p.Name+"\n"+_projectConfig.GameEvent.BigRiseEvent.Content);
                         }
                     }
                     else if (p.ProjectProperty.BigFallChance > 0)
@@ -592,7 +592,7 @@ public class GameManager : USingleton<GameManager>
                             // Added rather than subtracted, so the big-fall ratio must be negative
                             // to lower the value.
                             p.Value += (int) (p.Value * _projectConfig.GameEvent.BigFallEvent.Ratio);
-                            NotifyStack.Enqueue(p.Name+"\n"+_projectConfig.GameEvent.BigFallEvent.Content);
+                            NotifyQueue.Enqueue(p.Name+"\n"+_projectConfig.GameEvent.BigFallEvent.Content);
                         }
                     }
                 }

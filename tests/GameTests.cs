@@ -19,7 +19,7 @@ public class GameTests
     private static readonly ProjectConfig Config = Resources.Load<ProjectConfig>("ProjectConfig");
     private static GameController Controller => Scene.Controller;
     private static PlayerModel Player => GameManager.GetPlayer();
-    private static Queue<string> Notices => GameManager.Instance.NotifyStack;
+    private static Queue<string> Notices => GameManager.Instance.NotifyQueue;
     private static GameEvent Events => Config.GameEvent;
 
     public GameTests()
