@@ -523,29 +523,29 @@ public class GameManager : USingleton<GameManager>
                 if (p.ProjectProperty.SpecialChance >0 && p.ProjectProperty.SpecialChance >= Random.Range(0f,1f))
                 {
                     special = true;
-                    Debug.Log(("发生特殊事件 "+p.Name));
+                    Debug.Log("发生特殊事件 "+p.Name);
                     p.Status = StatusType.Rise;
 
                     switch (p.Name)
                     {
                         case "短视频自媒体":
-                            NotifyQueue.Enqueue((p.Name+"\n"+_projectConfig.GameEvent.TikTokEvent.Content));
+                            NotifyQueue.Enqueue(p.Name+"\n"+_projectConfig.GameEvent.TikTokEvent.Content);
                             p.Value += (int)(p.Value * _projectConfig.GameEvent.TikTokEvent.Ratio);
                             break;
                         case "网红制造":
-                            NotifyQueue.Enqueue((p.Name+"\n"+_projectConfig.GameEvent.RedPeopleEvent.Content));
+                            NotifyQueue.Enqueue(p.Name+"\n"+_projectConfig.GameEvent.RedPeopleEvent.Content);
                             p.Value += (int)(p.Value * _projectConfig.GameEvent.RedPeopleEvent.Ratio);
                             break;
                         case "虚拟主播":
-                            NotifyQueue.Enqueue((p.Name+"\n"+_projectConfig.GameEvent.VirtualStreamer.Content));
+                            NotifyQueue.Enqueue(p.Name+"\n"+_projectConfig.GameEvent.VirtualStreamer.Content);
                             p.Value += (int)(p.Value * _projectConfig.GameEvent.VirtualStreamer.Ratio);
                             break;
                         case "假面骑装":
-                            NotifyQueue.Enqueue((p.Name+"\n"+_projectConfig.GameEvent.MaskKnight.Content));
+                            NotifyQueue.Enqueue(p.Name+"\n"+_projectConfig.GameEvent.MaskKnight.Content);
                             p.Value += (int)(p.Value * _projectConfig.GameEvent.MaskKnight.Ratio);
                             break;
                         case "地球防卫":
-                            NotifyQueue.Enqueue((p.Name+"\n"+_projectConfig.GameEvent.EarthDefend.Content));
+                            NotifyQueue.Enqueue(p.Name+"\n"+_projectConfig.GameEvent.EarthDefend.Content);
                             p.Value += (int)(p.Value * _projectConfig.GameEvent.EarthDefend.Ratio);
                             break;
                     }
